@@ -1,0 +1,7 @@
+namespace telveLin
+{
+    /// <summary>
+    /// Three states; nothing in these files assigns or reads them.
+    /// </summary>
+    public enum LicenseStatus { Valid, Invalid, Pending }
+}
