@@ -90,6 +90,8 @@ namespace telveLin
             ASCIIEncoding encoder = new ASCIIEncoding();
 
             String res = String.Empty;
+            foreach (byte b in md5.ComputeHash(encoder.GetBytes(str)))
+                res += b.ToString("x2");
 
             return res;
 		}

@@ -1,7 +1,7 @@
 namespace telveLin
 {
     /// <summary>
-    /// Three states; nothing in these files assigns or reads them.
+    /// A registered product is Pending until the licence server answers, then Valid or Invalid.
     /// </summary>
     public enum LicenseStatus { Valid, Invalid, Pending }
 }

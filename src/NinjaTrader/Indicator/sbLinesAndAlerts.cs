@@ -7,10 +7,7 @@ using NinjaTrader.Cbi;
 using NinjaTrader.Indicator;
 using NinjaTrader.Data;
 using System.ComponentModel;
-using NinjaTrader.Gui.Tools;
-using NinjaTrader.Gui.Scripting;
 using System.Management;
-using NinjaTrader.Strategy;
 using telveLin.HardwareID;
 using telveLin;
 using LinesAndAlerts;
@@ -129,6 +126,7 @@ namespace NinjaTrader.Indicator
 			foreach( Control item in fLines.Values )
 			{
 				item.MouseClick += OnOrderClick;
+				item.MouseMove += OnOrderMouseMove;
 				item.BackColorChanged += OnOrderColorChanged;
 				item.ForeColorChanged += OnOrderColorChanged;
 				ChartControl.ChartPanel.Controls.Add( item );
@@ -205,6 +203,7 @@ namespace NinjaTrader.Indicator
 						double price = ChartYToPrice( e.Y );
 						fCurrentEditLine = new LinesAndAlerts.AlertLine( price, fDefaultLineColor );
 						fCurrentEditLine.MouseClick += OnOrderClick;
+						fCurrentEditLine.MouseMove += OnOrderMouseMove;
 						fCurrentEditLine.BackColorChanged += OnOrderColorChanged;
 						fCurrentEditLine.ForeColorChanged += OnOrderColorChanged;
 						fCurrentEditLine.BeginMove();
@@ -261,6 +260,7 @@ namespace NinjaTrader.Indicator
 				{
 					fLines.Remove( line.ID );
 					ChartControl.ChartPanel.Controls.Remove( line );
+					fCurrentEditLine = null;
 				}
 				else
 				{
@@ -280,7 +280,7 @@ namespace NinjaTrader.Indicator
 			AlertLine line = (AlertLine)sender;
 			if( line.InEditMode )
 			{
-				Point p = ChartControl.ChartPanel.PointToClient( e.Location );
+				Point p = ChartControl.ChartPanel.PointToClient( line.PointToScreen( e.Location ) );
 				if( oldY != p.Y )
 				{
 					double price = ChartYToPrice( p.Y );
