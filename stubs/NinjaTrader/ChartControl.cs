@@ -44,8 +44,11 @@ namespace NinjaTrader.Gui.Chart
 
 		public int GetYByValue( Bars bars, double value )
 		{
-			Rectangle bounds = PlotBounds();
-			double min = bars.Closes.Min(), max = bars.Closes.Max();
+			return ValueToY( PlotBounds(), bars.Closes.Min(), bars.Closes.Max(), value );
+		}
+
+		private static int ValueToY( Rectangle bounds, double min, double max, double value )
+		{
 			return bounds.Y + (int)Math.Round( ( max - value ) * bounds.Height / ( max - min ) );
 		}
 
@@ -53,21 +56,22 @@ namespace NinjaTrader.Gui.Chart
 		{
 			Rectangle bounds = PlotBounds();
 			List<double> closes = fBars.Closes;
+			double min = closes.Min(), max = closes.Max();
 			Point[] points = new Point[closes.Count];
 			for( int i = 0; i < points.Length; i++ )
-				points[i] = new Point( bounds.X + i * bounds.Width / Math.Max( 1, points.Length - 1 ), GetYByValue( fBars, closes[i] ) );
+				points[i] = new Point( bounds.X + i * bounds.Width / Math.Max( 1, points.Length - 1 ), ValueToY( bounds, min, max, closes[i] ) );
 			if( points.Length > 1 )
 				e.Graphics.DrawLines( Pens.SteelBlue, points );
 			e.Graphics.DrawLine( Pens.Gray, bounds.Right, 0, bounds.Right, ChartPanel.Height );
 			for( int i = 0; i <= 4; i++ )
 			{
-				double price = fInstrument.MasterInstrument.Round2TickSize( closes.Min() + ( closes.Max() - closes.Min() ) * i / 4 );
-				int y = GetYByValue( fBars, price );
+				double price = fInstrument.MasterInstrument.Round2TickSize( min + ( max - min ) * i / 4 );
+				int y = ValueToY( bounds, min, max, price );
 				e.Graphics.DrawLine( Pens.Gray, bounds.Right, y, bounds.Right + 4, y );
 				e.Graphics.DrawString( price.ToString(), Font, Brushes.Black, bounds.Right + 6, y - Font.Height / 2 );
 			}
 			foreach( NinjaTrader.Indicator.Indicator indicator in fIndicators )
-				indicator.Plot( e.Graphics, bounds, closes.Min(), closes.Max() );
+				indicator.Plot( e.Graphics, bounds, min, max );
 		}
 
 		/// <summary>
