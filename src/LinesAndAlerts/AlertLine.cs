@@ -183,7 +183,9 @@ namespace LinesAndAlerts
 				height);
 
 			// A new brush is made on every draw because the gradient depends on this line's
-			// rectangle.
+			// rectangle; the last one is disposed first.
+			if (fBrush != null)
+				fBrush.Dispose();
 			fBrush = new LinearGradientBrush(lineRect, clr1, back, LinearGradientMode.Horizontal); 
 
 			graphics.FillRectangle(fBrush, lineRect);
@@ -221,6 +223,7 @@ namespace LinesAndAlerts
 			// Clipping to the arrow shape makes the control's corners outside the polygon
 			// click-through and unpainted.
 			Region = new Region(path);
+			path.Dispose();
 
 			// Light background colours in this list get black text; all others keep white for
 			// contrast.
@@ -233,7 +236,8 @@ namespace LinesAndAlerts
 				}
 			}
 			
-			e.Graphics.DrawString(fLevel.ToString(), this.Font, new SolidBrush(clr), pts[1]);
+			using (SolidBrush brush = new SolidBrush(clr))
+				e.Graphics.DrawString(fLevel.ToString(), this.Font, brush, pts[1]);
 		
 			base.OnPaint(e);
 		}

@@ -52,7 +52,7 @@ namespace LinesAndAlerts.Tests
 		}
 
 		[Fact]
-		public void RightClickWhileMovingRemovesAndADragPlacesNothing()
+		public void RightClickWhileMovingRemovesAndADragPlacesOrRemovesNothing()
 		{
 			using (Chart chart = new Chart())
 			{
@@ -64,6 +64,10 @@ namespace LinesAndAlerts.Tests
 				chart.Click(Left, 360, 80);
 				Assert.Empty(chart.Lines);
 				chart.Click(Left, 360, 80);
+				Assert.Single(chart.Lines);
+				// A drag while the new line moves keeps it.
+				chart.Move(Left, 100, 100);
+				chart.Click(Left, 100, 100);
 				Assert.Single(chart.Lines);
 			}
 		}

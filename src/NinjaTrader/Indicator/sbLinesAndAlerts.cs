@@ -185,7 +185,7 @@ namespace NinjaTrader.Indicator
 				oldY = e.Y;
 			}
 			// A move with the left button held marks a chart drag. The click raised on release
-			// then skips the place/drop logic below.
+			// then skips the place, drop and remove logic below.
 			if( e.Button == System.Windows.Forms.MouseButtons.Left )
 				isChartScaled = true;
 		}
@@ -223,7 +223,7 @@ namespace NinjaTrader.Indicator
 					fCurrentEditLine = null;
 				}
 			}
-			else if( fCurrentEditLine != null )
+			else if( !isChartScaled && fCurrentEditLine != null )
 			{
 				fLines.Remove( fCurrentEditLine.ID );
 				ChartControl.ChartPanel.Controls.Remove( fCurrentEditLine );
