@@ -40,9 +40,7 @@ namespace LinesAndAlerts
 				{
 					// Accepts 0 (fully see-through) to 255 (opaque), the alpha used for both
 					// gradient colours in DrawLine.
-					ArgumentOutOfRangeException exc = new
-						ArgumentOutOfRangeException("Transperacy", "Out of range");
-					throw exc;
+					throw new ArgumentOutOfRangeException("Transperacy", "Out of range");
 				}
 				fTransperacy = value;
 			}
@@ -56,9 +54,7 @@ namespace LinesAndAlerts
 				// Thickness counts price ticks, so it must be at least one tick tall.
 				if (value < 1)
 				{
-					ArgumentOutOfRangeException exc = new
-						ArgumentOutOfRangeException("Thickness", "Out of range");
-					throw exc;
+					throw new ArgumentOutOfRangeException("Thickness", "Out of range");
 				}
 				fThickness = value;
 			}
@@ -143,7 +139,7 @@ namespace LinesAndAlerts
 			int y = e.chartControl.GetYByValue(e.bars, fLevel);
 			// Centres the tag on the level's y: with a 13 px font and y = 200, the tag top is 200
 			// - 6 - 1 = 193.
-			Location = new Point(e.Scaleposition+1, y - Convert.ToInt32(e.chartControl.Font.Height/2) - 1);
+			Location = new Point(e.Scaleposition+1, y - e.chartControl.Font.Height/2 - 1);
 			Size = new Size(e.chartControl.ChartPanel.ClientRectangle.Width - e.Scaleposition, e.chartControl.Font.Height + 1);
 		}
 
@@ -152,7 +148,6 @@ namespace LinesAndAlerts
 		{
 			//calculate y position 
 			Color clr1;
-			int h;
 			int height;
 			int yPos;
 			Color back = Color.FromArgb(fTransperacy, this.BackColor.R, this.BackColor.G, this.BackColor.B);
@@ -168,14 +163,13 @@ namespace LinesAndAlerts
 					this.ForeColor.G, this.ForeColor.B);
 			}
 
-			h = chartControl.GetYByValue(bars, fLevel);
 			// The band spans from half a tick above the level down to half a tick below the last
 			// tick of thickness, so 3 ticks of thickness covers level + 0.5 tick to level - 2.5
 			// ticks.
 			yPos = chartControl.GetYByValue(bars,
 				fLevel + tickSize / 2);
 			height = chartControl.GetYByValue(bars,
-					fLevel - (fThickness - 1) * tickSize - tickSize / 2) - yPos + 0;
+					fLevel - (fThickness - 1) * tickSize - tickSize / 2) - yPos;
 			// On a zoomed-out chart the band can round to zero pixels; one pixel keeps it visible.
 			height = (height < 1) ? 1 : height;
 
@@ -212,8 +206,8 @@ namespace LinesAndAlerts
 			Point[] pts = new Point[5];
 			// Tag outline is an arrow pointing left: a tip at the middle of the left edge, with
 			// slanted sides a third of the height wide.
-			pts[0] = new Point(ClientRectangle.X, Convert.ToInt32(ClientRectangle.Y + ClientRectangle.Height / 2));
-			pts[1] = new Point(pts[0].X + Convert.ToInt32(ClientRectangle.Height / 3), ClientRectangle.Y );
+			pts[0] = new Point(ClientRectangle.X, ClientRectangle.Y + ClientRectangle.Height / 2);
+			pts[1] = new Point(pts[0].X + ClientRectangle.Height / 3, ClientRectangle.Y );
 			pts[2] = new Point(ClientRectangle.Right, ClientRectangle.Y);
 			pts[3] = new Point(ClientRectangle.Right, ClientRectangle.Bottom);
 			pts[4] = new Point(pts[1].X, ClientRectangle.Bottom); 
