@@ -14,7 +14,7 @@ namespace LinesAndAlerts
 	public class AlertLine : Control
 	{
 		string fAlertSound;
-		bool fIsGlogal;
+		bool fIsGlobal;
 		bool fIsAlert;
 		bool fEditMode;
 		double fLevel;
@@ -111,7 +111,7 @@ namespace LinesAndAlerts
 			// Transparent here means "no second colour"; DrawLine then fades from the chart
 			// background instead.
 			this.ForeColor = Color.Transparent;
-			fIsGlogal = false;
+			fIsGlobal = false;
 			// New lines get a fresh GUID; lines read back by FromString keep the id they were
 			// saved under.
 			fID = Guid.NewGuid().ToString();
@@ -126,7 +126,7 @@ namespace LinesAndAlerts
 			this.ForeColor = color2;
 			fThickness = thickness;
 			fTransperacy = transperacy;
-			fIsGlogal = isGlobal;
+			fIsGlobal = isGlobal;
 			fID = id;
 			fAlertSound = "";
 			fIsAlert = isAlert;
@@ -329,7 +329,7 @@ namespace LinesAndAlerts
 			// the sound.
 			if (e.OK)
 			{
-				fIsGlogal = e.IsGlobalLine;
+				fIsGlobal = e.IsGlobalLine;
 				if (e.AlertsEnabled)
 				{
 					fIsAlert = true;
@@ -354,7 +354,7 @@ namespace LinesAndAlerts
                 ForeColor.Name +			"#" +
 				fThickness.ToString() +		"#" +
 				fTransperacy.ToString() +	"#" +
-				fIsGlogal.ToString() +		"#" +
+				fIsGlobal.ToString() +		"#" +
 				fIsAlert.ToString();
 		}
 

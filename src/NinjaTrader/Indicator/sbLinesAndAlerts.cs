@@ -96,7 +96,7 @@ namespace NinjaTrader.Indicator
         	// Unhooks exactly the handlers OnStartUp added. Lines stay in fLines, so
         	// LinesSerialize still returns them.
         	ChartControl.ChartPanel.MouseMove -= chartControlMouseMove;
-			ChartControl.ChartPanel.MouseClick -= chartControlMuseClick;
+			ChartControl.ChartPanel.MouseClick -= chartControlMouseClick;
 			ChartControl.ChartPanel.Paint -= chartControlPaint;
         	foreach( KeyValuePair<string, LinesAndAlerts.AlertLine> kvp in fLines )
 				ChartControl.ChartPanel.Controls.Remove( kvp.Value );
@@ -125,14 +125,14 @@ namespace NinjaTrader.Indicator
 			// wired here, before the chart handlers.
 			foreach( Control item in fLines.Values )
 			{
-				item.MouseClick += OnOrderClick;
-				item.MouseMove += OnOrderMouseMove;
-				item.BackColorChanged += OnOrderColorChanged;
-				item.ForeColorChanged += OnOrderColorChanged;
+				item.MouseClick += OnLineClick;
+				item.MouseMove += OnLineMouseMove;
+				item.BackColorChanged += OnLineColorChanged;
+				item.ForeColorChanged += OnLineColorChanged;
 				ChartControl.ChartPanel.Controls.Add( item );
 			}
 			ChartControl.ChartPanel.MouseMove += chartControlMouseMove;
-			ChartControl.ChartPanel.MouseClick += chartControlMuseClick;
+			ChartControl.ChartPanel.MouseClick += chartControlMouseClick;
 			ChartControl.ChartPanel.Paint += chartControlPaint;
         }
 		#endregion
@@ -190,7 +190,7 @@ namespace NinjaTrader.Indicator
 				isChartScaled = true;
 		}
 		
-		void chartControlMuseClick( object sender, MouseEventArgs e )
+		void chartControlMouseClick( object sender, MouseEventArgs e )
 		{
 			// A first left click on the price scale creates a line in move mode. A second click on
 			// the scale, or a left click elsewhere, drops it.
@@ -202,10 +202,10 @@ namespace NinjaTrader.Indicator
 					{
 						double price = ChartYToPrice( e.Y );
 						fCurrentEditLine = new LinesAndAlerts.AlertLine( price, fDefaultLineColor );
-						fCurrentEditLine.MouseClick += OnOrderClick;
-						fCurrentEditLine.MouseMove += OnOrderMouseMove;
-						fCurrentEditLine.BackColorChanged += OnOrderColorChanged;
-						fCurrentEditLine.ForeColorChanged += OnOrderColorChanged;
+						fCurrentEditLine.MouseClick += OnLineClick;
+						fCurrentEditLine.MouseMove += OnLineMouseMove;
+						fCurrentEditLine.BackColorChanged += OnLineColorChanged;
+						fCurrentEditLine.ForeColorChanged += OnLineColorChanged;
 						fCurrentEditLine.BeginMove();
 						// Dictionary.Add throws if this ID is already a key.
 						fLines.Add( fCurrentEditLine.ID, fCurrentEditLine );
@@ -251,7 +251,7 @@ namespace NinjaTrader.Indicator
 		/// In move mode, a right click deletes the line and any other button drops it. Outside move
 		/// mode, a left click picks it up.
 		/// </summary>
-		void OnOrderClick( object sender, MouseEventArgs e )
+		void OnLineClick( object sender, MouseEventArgs e )
 		{
 			AlertLine line = (AlertLine)sender;
 			if( line.InEditMode )
@@ -275,7 +275,7 @@ namespace NinjaTrader.Indicator
 			}
 		}
 		
-		void OnOrderMouseMove( object sender, MouseEventArgs e )
+		void OnLineMouseMove( object sender, MouseEventArgs e )
 		{
 			AlertLine line = (AlertLine)sender;
 			if( line.InEditMode )
@@ -291,7 +291,7 @@ namespace NinjaTrader.Indicator
 			}
 		}
 		
-		void OnOrderColorChanged( object sender, EventArgs e )
+		void OnLineColorChanged( object sender, EventArgs e )
 		{
 			ChartControl.ChartPanel.Refresh();
 		}
